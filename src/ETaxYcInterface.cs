@@ -195,7 +195,7 @@ namespace TALVILIO.OnlineDeclare
 
         /// <summary>
         /// Pages through the pre-declaration list until the server's resultCount is covered. Pages
-        /// from every response are appended to ysbList. A JSON parse error returns 0 and also
+        /// from every response are appended to ysbList. A JSON parse error returns 600 and also
         /// clears the session cookies through onRemoveCookieDic.
         /// </summary>
         public ETaxYsbListResultEntity YSB_LIST(string uploadYm, ETaxYwlx ywlx, string lcId = "")
@@ -310,8 +310,8 @@ namespace TALVILIO.OnlineDeclare
                         //json解析错误
                         YcsbCommonFunction.WriteExceptionLog(ex, "预申报数据列表");
                         YcsbCommonFunction.WriteExceptionLog(new Exception(result), "转json");
-                        ysbResult.CODE = "0";
-                        ysbResult.MSG = ResultCodeEnum.失败.ToString();
+                        ysbResult.CODE = "600";
+                        ysbResult.MSG = ResultCodeEnum.登录失败.ToString();
                         if (onRemoveCookieDic != null)
                         {
                             // Removing the keys makes the next GetCookieHeader call miss them,
