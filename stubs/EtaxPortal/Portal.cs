@@ -25,6 +25,10 @@ namespace EtaxPortal
         public string flag { get; set; }
         public string msg { get; set; }
         public string filename { get; set; }
+
+        /// <summary>
+        /// 反馈文件内容：字段不随状态序列化，只供下载
+        /// </summary>
         public byte[] content;
     }
 
