@@ -88,14 +88,6 @@ namespace TALVILIO.OnlineDeclare
                 // ';' is trimmed.
                 while (cookieCount < cookieKeys.Count)
                 {
-                    // After four refreshes that each came back under the false key, the loop gives
-                    // up and returns whatever header it has. This path skips the TrimEnd below.
-                    if (getMisCount == 4)
-                    {
-                        cookieObj[0] = cookieHeader;
-                        cookieObj[1] = ch;
-                        return cookieObj;
-                    }
                     foreach (string key in cookieKeys)
                     {
                         if (CookieDic.ContainsKey(key))
@@ -116,6 +108,15 @@ namespace TALVILIO.OnlineDeclare
                     }
                     if (isFresh)
                     {
+                        // After four refreshes that each came back under the false key, and a pass
+                        // with the fourth refresh's cookies that still misses a key, the loop gives
+                        // up and returns whatever header it has. This path skips the TrimEnd below.
+                        if (getMisCount == 4)
+                        {
+                            cookieObj[0] = cookieHeader;
+                            cookieObj[1] = ch;
+                            return cookieObj;
+                        }
                         if (onGetLoginCookieDic != null)
                         {
                             // The callback's dictionary is keyed by a bool. A true key ends the
@@ -394,9 +395,8 @@ namespace TALVILIO.OnlineDeclare
                 keyValuePairs.Add("name", fileName);
                 keyValuePairs.Add("type", "application / x - zip - compressed");
                 // The "r" format produces an RFC1123 date string, for example "Mon, 01 Jan 2024
-                // 08:00:00 GMT". Note that DateTime.Now is local time, although the string is
-                // labelled GMT.
-                keyValuePairs.Add("lastModifiedDate", DateTime.Now.ToString("r"));
+                // 08:00:00 GMT". It does not convert, so the time is taken as UTC.
+                keyValuePairs.Add("lastModifiedDate", DateTime.UtcNow.ToString("r"));
                 keyValuePairs.Add("size", fileLength.ToString());
                 HttpWebResponse response = HttpHelper.CreatePostHttpResponse(url, 30000, filePath, keyValuePairs, cookie);
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
@@ -875,7 +875,7 @@ namespace TALVILIO.OnlineDeclare
                 keyValuePairs.Add("id", "WU_FILE_1");
                 keyValuePairs.Add("name", fileName);
                 keyValuePairs.Add("type", "application / x - zip - compressed");
-                keyValuePairs.Add("lastModifiedDate", DateTime.Now.ToString("r"));
+                keyValuePairs.Add("lastModifiedDate", DateTime.UtcNow.ToString("r"));
                 keyValuePairs.Add("size", fileLength.ToString());
                 HttpWebResponse response = HttpHelper.CreatePostHttpResponse(url, 30000, filePath, keyValuePairs, cookie);
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
@@ -962,7 +962,7 @@ namespace TALVILIO.OnlineDeclare
                 keyValuePairs.Add("id", "WU_FILE_0");
                 keyValuePairs.Add("name", fileName);
                 keyValuePairs.Add("type", "application / x - zip - compressed");
-                keyValuePairs.Add("lastModifiedDate", DateTime.Now.ToString("r"));
+                keyValuePairs.Add("lastModifiedDate", DateTime.UtcNow.ToString("r"));
                 keyValuePairs.Add("size", fileLength.ToString());
                 HttpWebResponse response = HttpHelper.CreatePostHttpResponse(url, 30000, filePath, keyValuePairs, cookie);
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
@@ -1069,7 +1069,7 @@ namespace TALVILIO.OnlineDeclare
                 keyValuePairs.Add("id", "WU_FILE_0");
                 keyValuePairs.Add("name", fileName);
                 keyValuePairs.Add("type", "application / x - zip - compressed");
-                keyValuePairs.Add("lastModifiedDate", DateTime.Now.ToString("r"));
+                keyValuePairs.Add("lastModifiedDate", DateTime.UtcNow.ToString("r"));
                 keyValuePairs.Add("size", fileLength.ToString());
                 HttpWebResponse response = HttpHelper.CreatePostHttpResponse(url, 30000, filePath, keyValuePairs, cookie);
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
@@ -1139,7 +1139,7 @@ namespace TALVILIO.OnlineDeclare
                     return resultEntity;
                 }
 
-                string url = Host + "upload/upload.do?clazz=zssbUploader&method=zssbUploader&ext=1&isShowMsg=0&isSelfCheck=false&ywType=QT&lcId=A0201003";
+                string url = Host + "upload/upload.do?clazz=DbTsYsbUploader&method=DbTsYsbUploadFile&ext=1&isShowMsg=0&ywType=QT";
                 Uri uri = new Uri(url);
                 CookieContainer cookie = new CookieContainer();//连接容器
                 cookie.SetCookies(uri, cookieHeader);
@@ -1150,13 +1150,13 @@ namespace TALVILIO.OnlineDeclare
                 }
                 NameValueCollection keyValuePairs = new NameValueCollection();
                 keyValuePairs.Add("needFlzl", "false");
-                keyValuePairs.Add("inShen", "true");
+                keyValuePairs.Add("inShen", "false");
                 keyValuePairs.Add("selfCheck", "false");
                 keyValuePairs.Add("selfCheckAndShen", "false");
                 keyValuePairs.Add("id", "WU_FILE_0");
                 keyValuePairs.Add("name", fileName);
                 keyValuePairs.Add("type", "application / x - zip - compressed");
-                keyValuePairs.Add("lastModifiedDate", DateTime.Now.ToString("r"));
+                keyValuePairs.Add("lastModifiedDate", DateTime.UtcNow.ToString("r"));
                 keyValuePairs.Add("size", fileLength.ToString());
                 HttpWebResponse response = HttpHelper.CreatePostHttpResponse(url, 30000, filePath, keyValuePairs, cookie);
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
@@ -1233,9 +1233,13 @@ namespace TALVILIO.OnlineDeclare
                 string result = HttpHelper.GetResponseString(response, Encoding.UTF8);
                 try
                 {
-                    // Only parseability is checked. Any JSON reply, whatever its rltCode, ends
-                    // with CODE 200 and MSG left unset.
                     JObject jObject = JObject.Parse(result);
+                    if (!"200".Equals(jObject["rltCode"].ToString()))
+                    {
+                        resultEntity.CODE = "0";
+                        resultEntity.MSG = ResultCodeEnum.失败.ToString();
+                        return resultEntity;
+                    }
                 }
                 catch (Exception)
                 {
@@ -1439,6 +1443,12 @@ namespace TALVILIO.OnlineDeclare
                 try
                 {
                     JObject jObject = JObject.Parse(result);
+                    if (!"200".Equals(jObject["rltCode"].ToString()))
+                    {
+                        resultEntity.CODE = "0";
+                        resultEntity.MSG = ResultCodeEnum.失败.ToString();
+                        return resultEntity;
+                    }
                 }
                 catch (Exception)
                 {

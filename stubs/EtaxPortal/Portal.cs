@@ -92,9 +92,9 @@ namespace EtaxPortal
             app.MapPost("/upload/upload.do", portal.Upload);
             app.MapGet("/upload/download.do", portal.Download);
 
-            app.MapGet("/tsfk/updateTsfkxx.do", (HttpRequest r) => portal.Request("downloadTsfkxx", "TSFK_" + Q(r, "sbYm") + ".txt", "退税反馈 " + Q(r, "sbYm"),
+            app.MapGet("/tsfk/updateTsfkxx.do", (HttpRequest r) => !IsMonth(Q(r, "sbYm")) ? Fail("申报年月格式错误：" + Q(r, "sbYm")) : portal.Request("downloadTsfkxx", "TSFK_" + Q(r, "sbYm") + ".txt", "退税反馈 " + Q(r, "sbYm"),
                 portal.Records("tszssb").Concat(portal.Records("dbtszssb")).Where(x => Month(x.sbrq) == Q(r, "sbYm")).Select(x => x.sbId + "," + x.fileName + "," + x.sbrq)));
-            app.MapGet("/dzzssb/updateDzzssbfkxx.do", (HttpRequest r) => portal.Request("Dzzssbfkdownload", "DZFK_" + Q(r, "sbYm") + ".txt", "单证反馈 " + Q(r, "code") + " " + Q(r, "sbYm"),
+            app.MapGet("/dzzssb/updateDzzssbfkxx.do", (HttpRequest r) => !IsMonth(Q(r, "sbYm")) ? Fail("申报年月格式错误：" + Q(r, "sbYm")) : portal.Request("Dzzssbfkdownload", "DZFK_" + Q(r, "sbYm") + ".txt", "单证反馈 " + Q(r, "code") + " " + Q(r, "sbYm"),
                 portal.Records("dzzssb").Where(x => Month(x.sbrq) == Q(r, "sbYm")).Select(x => x.sbId + "," + x.fileName + "," + x.sbrq)));
             app.MapGet("/rzfp/updateRzfpDownload.do", (HttpRequest r) => portal.Request("RzfpDownload", "RZFP_" + Q(r, "sbYmQ") + "_" + Q(r, "sbYmZ") + ".txt", "认证发票 " + Q(r, "sbYmQ") + "-" + Q(r, "sbYmZ"),
                 portal.Rows("fpList").Where(x => Between(Month(S(x, "kprq")), Q(r, "sbYmQ"), Q(r, "sbYmZ"))).Select(x => S(x, "fpno") + "," + S(x, "kprq"))));
@@ -261,6 +261,14 @@ namespace EtaxPortal
         private static string Month(string date)
         {
             return date.Length >= 7 ? date.Substring(0, 4) + date.Substring(5, 2) : date;
+        }
+
+        /// <summary>
+        /// 申报年月为yyyyMM
+        /// </summary>
+        private static bool IsMonth(string value)
+        {
+            return value.Length == 6 && value.All(char.IsDigit);
         }
 
         private static bool Is(string value, string wanted)

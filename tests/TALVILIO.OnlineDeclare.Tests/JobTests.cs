@@ -80,7 +80,8 @@ namespace TALVILIO.OnlineDeclare.Tests
             string dz = Upload((eTax, n, p) => eTax.DZYS_UP(n, p));
             Assert.Contains(Client().YSB_LIST(month, ETaxYwlx.DZYSB).ysbList, x => x.fileName == dz);
             string wzfts = Upload((eTax, n, p) => eTax.WZFTSYS_UP(n, p));
-            Assert.Contains(wzfts, Formal(ETaxYwlx.DZZSSB));
+            Assert.Contains(Client().YSB_LIST(month, ETaxYwlx.WZFYSB).ysbList, x => x.fileName == wzfts);
+            Assert.DoesNotContain(wzfts, Formal(ETaxYwlx.DZZSSB));
         }
 
         [Fact]
@@ -146,6 +147,7 @@ namespace TALVILIO.OnlineDeclare.Tests
         {
             ETaxYsbResultEntity ysb = UploadYsb(ETaxYwlx.TSYSB);
             Assert.Equal("200", Client().TSZSSB_UP(ysb.fkId, ysb.sbId, ETaxYwlx.TSZSSB).CODE);
+            Assert.Equal("0", Client().TSFK_UP("2026-12").CODE);
             Assert.Equal("200", Client().TSFK_UP(month).CODE);
             ETaxFkStatuseEntity status = Client().TSFK_SEL();
             Assert.Equal(("200", "1", "TSFK_" + month + ".txt"), (status.CODE, status.fk_flag, status.filename));
@@ -158,6 +160,7 @@ namespace TALVILIO.OnlineDeclare.Tests
         public void J10_document_feedback_is_requested_shown_and_downloaded()
         {
             string dz = Upload((eTax, n, p) => eTax.DZZSSB_UP(n, p));
+            Assert.Equal("0", Client().DZFK_UP("2026-12", ETaxYcsbDzType.DLCKZM).CODE);
             Assert.Equal("200", Client().DZFK_UP(month, ETaxYcsbDzType.DLCKZM).CODE);
             ETaxFkStatuseEntity status = Client().DZFK_SEL();
             Assert.Equal(("200", "1", "DZFK_" + month + ".txt"), (status.CODE, status.fk_flag, status.filename));
