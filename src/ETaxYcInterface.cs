@@ -1867,8 +1867,8 @@ namespace TALVILIO.OnlineDeclare
                             JObject content = JObject.Parse(jObject["rltContent"].ToString());
                             rowCount = Convert.ToInt32(content["resultCount"].ToString());
                             page++;
-                            List<ETaxFpResultEntity> ysb = JsonConvert.DeserializeObject<List<ETaxFpResultEntity>>(content["result"].ToString());
-                            result.fpList.AddRange(ysb);
+                            List<ETaxFpResultEntity> fp = JsonConvert.DeserializeObject<List<ETaxFpResultEntity>>(content["result"].ToString());
+                            result.fpList.AddRange(fp);
                         }
                         else
                         {
@@ -1959,8 +1959,8 @@ namespace TALVILIO.OnlineDeclare
                             JObject content = JObject.Parse(jObject["rltContent"].ToString());
                             rowCount = Convert.ToInt32(content["resultCount"].ToString());
                             page++;
-                            List<ETaxBgdResultEntity> ysb = JsonConvert.DeserializeObject<List<ETaxBgdResultEntity>>(content["result"].ToString());
-                            result.bgdList.AddRange(ysb);
+                            List<ETaxBgdResultEntity> bgd = JsonConvert.DeserializeObject<List<ETaxBgdResultEntity>>(content["result"].ToString());
+                            result.bgdList.AddRange(bgd);
                         }
                         else
                         {
